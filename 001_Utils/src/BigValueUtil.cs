@@ -93,6 +93,7 @@ namespace Utils
                     int Scale = sub_value_scale + delta_value_scale;
                     if (Scale > 0)
                     {
+                        result_str = result_str.PadLeft(Scale + 1, '0');
                         result_str = result_str.Insert(result_str.Length - Scale, ".");
                     }
                     //补整数位

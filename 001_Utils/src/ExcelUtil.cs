@@ -30,9 +30,8 @@ namespace Utils
         public static string GetData(DataTable dt, string colName, int row)
         {
             // Rows are looked up one position below the given index, so callers pass a 1-based row
-            // number; an index equal to the row count is rejected even though it would map to the
-            // last row.
-            if (dt == null || row < 0 || dt.Rows.Count <= row || string.IsNullOrEmpty(colName))
+            // number.
+            if (dt == null || row < 1 || dt.Rows.Count < row || string.IsNullOrEmpty(colName))
             {
                 return string.Empty;
             }

@@ -143,9 +143,8 @@ namespace Utils
                 }
                 else if (Depth == 8)
                 {
-                    *(bytePtr + 2) = c.R;
-                    *(bytePtr + 1) = c.G;
-                    *(bytePtr + 0) = c.B;
+                    // The one grey-level byte that GetPixel reads back.
+                    *(bytePtr + 0) = (byte)((c.R * 299 + c.G * 587 + c.B * 114) / 1000);
                 }
             }
             else

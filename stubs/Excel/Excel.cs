@@ -159,7 +159,9 @@ namespace Microsoft.Office.Interop.Excel
             IWorkbook book = target.workbook.Book;
             var formatter = new DataFormatter();
             var evaluator = this.workbook.Book.GetCreationHelper().CreateFormulaEvaluator();
-            ISheet copy = book.CreateSheet();
+            // As Excel does, a name already in the target workbook gets " (2)".
+            string name = book.GetSheetIndex(this.sheet.SheetName) < 0 ? this.sheet.SheetName : this.sheet.SheetName + " (2)";
+            ISheet copy = book.CreateSheet(name);
             foreach (IRow row in Enumerable.Range(0, this.sheet.LastRowNum + 1).Select(this.sheet.GetRow).Where(r => r != null))
             {
                 IRow newRow = copy.CreateRow(row.RowNum);
@@ -168,7 +170,7 @@ namespace Microsoft.Office.Interop.Excel
                     newRow.CreateCell(cell.ColumnIndex).SetCellValue(formatter.FormatCellValue(cell, evaluator));
                 }
             }
-            book.SetSheetOrder(copy.SheetName, book.GetSheetIndex(target.sheet));
+            book.SetSheetOrder(name, book.GetSheetIndex(target.sheet));
         }
 
         public void Delete()
