@@ -10,7 +10,6 @@ namespace Utils
         public static Bitmap Translate(Bitmap bitmap, int left, int top)
         {
             Bitmap result = new Bitmap(bitmap.Width, bitmap.Height);
-            result.SetResolution(bitmap.HorizontalResolution, bitmap.VerticalResolution);
             using (Graphics g = Graphics.FromImage(result))
             {
                 g.Clear(Color.White);

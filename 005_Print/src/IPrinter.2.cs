@@ -229,17 +229,12 @@ namespace Print
     /// Contract shared by all printer models. Density and speed are 1-based, and PTCustomPrinter
     /// sends each value minus 1.
     /// </summary>
-    public interface IPrinter
+    public partial interface IPrinter
     {
         /// <summary>
         /// 当前Printer的识别码：同一品牌 + 同一系列打印机为一个识别码；CurrentNameID
         /// </summary>
         string CurrentNameID { get; set; }
-
-        /// <summary>
-        /// 打印分辨率
-        /// </summary>
-        double DPI { get; }
 
         /// <summary>
         /// PTCustomPrinter sends density minus 1, so the device receives values one below this

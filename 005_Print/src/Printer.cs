@@ -370,17 +370,19 @@ namespace Print
 
 
         /// <summary>
-        /// Wraps a single bitmap in a new PrintItem and queues it. Only density and the image are
-        /// copied onto the item.
+        /// Wraps a single bitmap in a new PrintItem of one paragraph and queues it. Only density
+        /// and the image are copied onto the item.
         /// </summary>
         public PrintTask Print(Bitmap bitmap, int density, int speed, PaperGapType paperGapType)
         {
             PrintItem printItem = new PrintItem();
             printItem.Density = density;
             printItem.Image = bitmap;
+            printItem.Paragraphs = new List<ParagraphIndexInfo> { new ParagraphIndexInfo() };
             PrintTask printTask = new PrintTask();
             printTask.SelectedPrinter = this;
             printTask.PrintItem = printItem;
+            printTask.GetPrintImageHandler = paragraph => bitmap;
             AddPrintTask(printTask);
             return printTask;
         }
