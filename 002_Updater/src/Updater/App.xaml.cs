@@ -2,8 +2,8 @@ using System;
 using System.Data;
 using System.Threading;
 using System.Windows;
-using Updater.MVVM;
-using Updater.Utils;
+using Utils.MVVM;
+using Utils;
 
 namespace Updater
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using Updater.Utils;
+using Utils;
 
 namespace Updater
 {

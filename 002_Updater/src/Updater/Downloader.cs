@@ -7,7 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using Updater.Utils;
+using Utils;
 
 namespace Updater
 {

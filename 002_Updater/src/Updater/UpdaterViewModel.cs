@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Input;
-using Updater.MVVM;
+using Utils.MVVM;
 using System.Windows.Controls;
 using System.Windows;
-using Updater.Utils;
+using Utils;
 using System.IO;
 
 namespace Updater
