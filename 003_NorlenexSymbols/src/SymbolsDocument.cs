@@ -15,6 +15,14 @@ namespace Norlenex.Symbols
 
         public void AddText(string text)
         {
+            // 加到最后一个段落；没有段落时新建一个
+            var paragraph = Blocks.LastBlock as Paragraph;
+            if (paragraph == null)
+            {
+                paragraph = new Paragraph();
+                Blocks.Add(paragraph);
+            }
+            paragraph.Inlines.Add(new Run(text));
         }
 
         public void RfreshSymbolsLayout()

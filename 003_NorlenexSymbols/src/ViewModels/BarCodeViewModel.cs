@@ -206,7 +206,15 @@ namespace Norlenex.Symbols.ViewModels
 
         public ImageSource GetImageSource(double height)
         {
-            return null;
+            // The geometry is one unit a module and a row; it is drawn MinUnitWidth wide a module
+            // and the given height.
+            var geometry = Geometry;
+            if (geometry == null)
+            {
+                return null;
+            }
+            geometry.Transform = new ScaleTransform(MinUnitWidth, height / geometry.Bounds.Height);
+            return new DrawingImage(new GeometryDrawing(Brushes.Black, null, geometry));
         }
 
         private double _fontSize = 6d;
