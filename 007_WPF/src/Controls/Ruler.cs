@@ -284,9 +284,8 @@ namespace WPF.Controls
 
             if (IsVerticalRulerVisible && this.ActualHeight > RulerHeight)
             {
-                // The check always takes the true branch because this block only runs while the
-                // vertical ruler is visible.
-                double yOffset = IsVerticalRulerVisible ? RulerHeight : 0;
+                // The ticks start below the horizontal ruler only while that ruler is visible.
+                double yOffset = IsHorizontalRulerVisible ? RulerHeight : 0;
                 double rulerYOrigin = -Origin.Y / intervalReal;
                 long yPos = (long)Math.Ceiling(rulerYOrigin);
                 double y = yOffset + (yPos - rulerYOrigin) * intervalReal;
