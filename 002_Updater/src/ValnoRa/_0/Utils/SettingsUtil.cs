@@ -19,7 +19,8 @@ namespace ValnoRa._0.Utils
         /// </summary>
         public static Settings Load()
         {
-            return File.Exists(FilePath) ? JsonConvert.DeserializeObject<Settings>(File.ReadAllText(FilePath)) : null;
+            string filePath = FilePath;
+            return File.Exists(filePath) ? JsonConvert.DeserializeObject<Settings>(File.ReadAllText(filePath)) : null;
         }
     }
 }
