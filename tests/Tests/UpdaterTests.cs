@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -75,10 +76,49 @@ namespace Tests
                 downloader.DownloadCompleted += (s, e) => done.Set();
                 downloader.DownloadFailed += (s, e) => { error = e; done.Set(); };
                 downloader.ProgressChanged += (s, length) => { lock (files) progress?.Add(length); };
-                downloader.Start();
-                Assert.True(done.Wait(20000), "download timed out");
+                // As on the Updater's dispatcher: WebClient's events reach the Downloader in order, on this thread.
+                var context = new OneThreadContext();
+                SynchronizationContext previous = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(context);
+                try
+                {
+                    downloader.Start();
+                    Assert.True(context.RunUntil(() => done.IsSet, 20000), "download timed out");
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(previous);
+                }
             }
             return error;
+        }
+
+        /// <summary>
+        /// A SynchronizationContext that runs what is posted to it on the thread that pumps it.
+        /// </summary>
+        private sealed class OneThreadContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                this.queue.Add(() => d(state));
+            }
+
+            public bool RunUntil(Func<bool> isDone, int timeout)
+            {
+                DateTime deadline = DateTime.UtcNow.AddMilliseconds(timeout);
+                while (!isDone())
+                {
+                    TimeSpan left = deadline - DateTime.UtcNow;
+                    if (left <= TimeSpan.Zero || !this.queue.TryTake(out Action action, left))
+                    {
+                        return false;
+                    }
+                    action();
+                }
+                return true;
+            }
         }
 
         [Fact]
