@@ -15,6 +15,6 @@ if (!encoder.IsValid())
     return 1;
 }
 BitMatrix bars = encoder.Encode();
-Console.WriteLine($"valid: {encoder.GetLength()} modules");
+Console.WriteLine($"valid: {bars.Width} modules");
 Console.WriteLine(string.Concat(Enumerable.Range(0, bars.Width).Select(x => bars[x, 0] ? '█' : ' ')));
 return 0;
