@@ -70,7 +70,8 @@ namespace Utils
                 }
                 string sub_value_str = subTxt.Replace(".", "");
                 double delta_rate = 1;
-                string delta_str = delta.ToString();
+                // Invariant and through decimal: a '.' point and no exponent (0.00001, not 1E-05).
+                string delta_str = ((decimal)delta).ToString(System.Globalization.CultureInfo.InvariantCulture);
                 int delta_value_scale = 0;
                 int deltaIndex = delta_str.IndexOf(".");
                 if (deltaIndex >= 0)
@@ -84,7 +85,7 @@ namespace Utils
                     big_sub_value *= (BigInteger)delta_rate;
 
                     //对方的数据
-                    BigInteger big_delta_value = BigInteger.Parse(delta.ToString().Replace(".", "")) * (BigInteger)sub_rate;
+                    BigInteger big_delta_value = BigInteger.Parse(delta_str.Replace(".", "")) * (BigInteger)sub_rate;
 
                     big_sub_value += big_delta_value;//获得和
                     string result_str = big_sub_value.ToString();

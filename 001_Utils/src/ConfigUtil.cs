@@ -7,7 +7,7 @@ namespace Utils
     {
         public static string GetConfigValue(string key)
         {
-            string configValue = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key].Value;
+            string configValue = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key]?.Value;
             return configValue;
         }
 

@@ -269,7 +269,7 @@ namespace Utils
                     case CellType.Formula:
                         try
                         {
-                            return cell.StringCellValue;
+                            return cell.CachedFormulaResultType == CellType.Numeric ? cell.NumericCellValue.ToString() : cell.StringCellValue;
                         }
                         catch (System.Exception ex)
                         {
@@ -387,7 +387,8 @@ namespace Utils
                         // Columns are named A, B, C... by simple character increment, so past 26
                         // they run into non-letter characters rather than AA.
                         var columnLetter = 'A';
-                        for (short j = headerRow.FirstCellNum; j < cellCount; j++)
+                        // One column per sheet column from A, because rows place cells by sheet index.
+                        for (short j = 0; j < cellCount; j++)
                         {
                             dt.Columns.Add(new DataColumn((columnLetter).ToString()));
                             columnLetter = (char)(columnLetter + 1);
@@ -434,8 +435,8 @@ namespace Utils
                 }
             }
             // Removes trailing rows in which every column is empty, stopping at the last row that
-            // holds any value.
-            for (var i = dt.Rows.Count - 1; i >= 0; i--)
+            // holds any value. With no workbook (another extension) dt stays null.
+            for (var i = (dt?.Rows.Count ?? 0) - 1; i >= 0; i--)
             {
                 var emptyColumnCount = 0;
                 var resRow = dt.Rows[i];
@@ -485,14 +486,19 @@ namespace Utils
         public static DataTable Read(string filePath, int sheetIndex,
             int maxColumnCount, int maxRowCount, out int actualColumnCount, out int actualRowCount)
         {
-            // The temporary CSV is deleted only on success; an exception while parsing leaves it
-            // in the temp folder.
+            // The temporary CSV is deleted also when parsing it throws.
             string csvfilePath = GetCSVFile(filePath, sheetIndex,
                 out actualColumnCount, out actualRowCount);
-            DataTable dt = GetDataTableFromCSVFile(csvfilePath,
-                maxColumnCount, maxRowCount);
-            File.Delete(csvfilePath);
-            return dt;
+            try
+            {
+                DataTable dt = GetDataTableFromCSVFile(csvfilePath,
+                    maxColumnCount, maxRowCount);
+                return dt;
+            }
+            finally
+            {
+                File.Delete(csvfilePath);
+            }
         }
 
         /// <summary>
@@ -588,7 +594,7 @@ namespace Utils
             bool isInitialize = false;
             // Creating the COM application runs on a worker task so a slow or hung start can be
             // abandoned after timeOut milliseconds.
-            Task.Factory.StartNew(() =>
+            var task = Task.Factory.StartNew(() =>
             {
                 try {
                     excelApp = new Microsoft.Office.Interop.Excel.Application();
@@ -612,7 +618,8 @@ namespace Utils
             if (excelApp == null)
             {
                 // Reached both when creation failed and when it had not finished in time; an
-                // instance created later is not returned.
+                // instance created later is not returned but quit once the task ends.
+                task.ContinueWith(t => excelApp?.Quit());
                 throw new Exception("未能启动excel程序");
             }
             return excelApp;
@@ -665,17 +672,20 @@ namespace Utils
                 DataRow dr = dt.NewRow();
                 int realColCount = colCount;
                 // The first line is stored as a data row too, despite the header remark above.
-                AddRow(dt, realColCount, dr, fields);
+                if (maxRowCount > 0)
+                {
+                    AddRow(dt, realColCount, dr, fields);
+                }
 
                 int rowCount = 1;
-                while (!parser.EndOfData)
+                while (rowCount < maxRowCount && !parser.EndOfData)
                 {
                     dr = dt.NewRow();
                     fields = parser.ReadFields();
                     AddRow(dt, realColCount, dr, fields);
                     rowCount++;
                     // rowCount already includes the first line, so at most maxRowCount rows are
-                    // added; a maxRowCount of 1 or less still adds two rows.
+                    // added.
                     if (rowCount >= maxRowCount)
                     {
                         break;

@@ -96,7 +96,7 @@ namespace Utils
                 {
                     // BeginInvoke only queues the action and returns; it runs later in dispatcher
                     // order.
-                    var async = Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         try
                         {
@@ -106,16 +106,13 @@ namespace Utils
                         {
                             LogUtil.Log(ex);
                         }
-                    }));
-                    // Completed also fires when the action threw, because the exception is caught
-                    // inside. continueWith is queued as a new operation rather than run inline.
-                    async.Completed += (s, e) =>
-                    {
+                        // Also after the action threw, because the exception is caught above.
+                        // continueWith is queued as a new operation rather than run inline.
                         if (continueWith != null)//action操作结束后在异步运行continueWith
                         {
                             RunAsync(continueWith);
                         }
-                    };
+                    }));
                 }
             }
             catch (Exception ex)

@@ -4,9 +4,13 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
 using Utils;
 using Utils.MVVM;
 using Xunit;
@@ -116,9 +120,20 @@ namespace Tests
         [InlineData("L-1.50m", 0.25, "L-1.75m")]
         [InlineData("0.1", 0.01, "0.11")]
         [InlineData("0.01", 0.01, "0.02")]
+        [InlineData("A1", 0.00001, "A1.00001")]
         public void BigValueUtilAddsToTheLastNumber(string text, double delta, string expected)
         {
-            Assert.Equal(expected, new BigValueUtil().Add(text, delta));
+            // A culture whose decimal separator is a comma reads and writes the same.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(expected, new BigValueUtil().Add(text, delta));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -146,6 +161,24 @@ namespace Tests
                 Assert.Equal("b,2", ExcelUtil.GetData(dt, "B", 2));
                 Assert.Equal("", ExcelUtil.GetData(dt, "B", 0));
             }
+        }
+
+        [Fact]
+        public void ExcelUtilImportByNPOIPlacesCellsByTheirSheetColumn()
+        {
+            var book = new HSSFWorkbook();
+            IRow row = book.CreateSheet("Tubes").CreateRow(0);
+            row.CreateCell(2).SetCellValue("c");
+            row.CreateCell(3).SetCellValue("d");
+            string xls = Path.Combine(this.dir, "c.xls");
+            using (var file = File.Create(xls))
+            {
+                book.Write(file);
+            }
+
+            DataTable dt = ExcelUtil.ImportByNPOI(xls, 0, 10, 10, out _, out _);
+            Assert.Equal(("c", "d"), (ExcelUtil.GetData(dt, "C", 1), ExcelUtil.GetData(dt, "D", 1)));
+            Assert.Null(ExcelUtil.ImportByNPOI(Path.Combine(this.dir, "c.csv"), 0, 10, 10, out _, out _));
         }
 
         [Theory]
