@@ -371,7 +371,7 @@ namespace Print
 
         /// <summary>
         /// Wraps a single bitmap in a new PrintItem of one paragraph and queues it. Only density
-        /// and the image are copied onto the item.
+        /// and the image are copied onto the item; speed and paper type are sent to the printer.
         /// </summary>
         public PrintTask Print(Bitmap bitmap, int density, int speed, PaperGapType paperGapType)
         {
@@ -383,6 +383,8 @@ namespace Print
             printTask.SelectedPrinter = this;
             printTask.PrintItem = printItem;
             printTask.GetPrintImageHandler = paragraph => bitmap;
+            SetPrintSpeed(speed);
+            SetPaperType(paperGapType);
             AddPrintTask(printTask);
             return printTask;
         }
@@ -437,7 +439,10 @@ namespace Print
             int left = (int)(expandLeft + printItem.MarginLeft * this.PixelCountPerMM);
             int top = (int)Math.Ceiling(printItem.MarginTop * this.PixelCountPerMM);
 
-            newPrintItem.Image = ImageUtil.Translate(newPrintItem.Image, left, top);
+            using (Bitmap copy = newPrintItem.Image)
+            {
+                newPrintItem.Image = ImageUtil.Translate(copy, left, top);
+            }
 
             return newPrintItem;
         }
@@ -542,7 +547,10 @@ namespace Print
         {
             // Removed from the queue before starting, so OnPrintTaskCompleted cannot pick it a
             // second time.
-            PrintTaskList.Remove(printTask);
+            lock (_objectForLockTaskList)
+            {
+                PrintTaskList.Remove(printTask);
+            }
             printTask.State = PrintTaskState.Printing;
             // Printer state is set on the calling thread before the worker starts, so listeners
             // see Printing immediately.
@@ -564,12 +572,14 @@ namespace Print
                         {
                             printTask.PrinterError = GetLastError();
                             printTask.State = PrintTaskState.Fault;
+                            OnPrintTaskCompleted(printTask);
                             return;
                         }
                         if (!WaitForPrinterReady())
                         {
                             printTask.PrinterError = GetLastError();
                             printTask.State = PrintTaskState.Fault;
+                            OnPrintTaskCompleted(printTask);
                             return;
                         }
 
@@ -645,6 +655,7 @@ namespace Print
                             {
                                 printTask.PrinterError = GetLastError();
                                 printTask.State = PrintTaskState.Fault;
+                                OnPrintTaskCompleted(printTask);
                                 return;
                             }
                             // Counted only after the device is ready again. If that wait fails,
@@ -685,7 +696,7 @@ namespace Print
         protected virtual void OnPrintTaskCompleted(PrintTask printTask)
         {
             // Clears CurrentPrintTask only if it still refers to this task. Runs on the finishing
-            // print thread, so the next task's thread is started from there.
+            // print thread, so the next task's thread is started from there, as the current task.
             if (CurrentPrintTask == printTask)
             {
                 CurrentPrintTask = null;
@@ -700,6 +711,7 @@ namespace Print
             }
             if (nextTask != null)
             {
+                CurrentPrintTask = nextTask;
                 ExecutePrintTask(nextTask);
             }
         }

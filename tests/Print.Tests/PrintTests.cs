@@ -199,6 +199,54 @@ namespace Print.Tests
             Assert.Equal(PrinterError.UnknowError, task.PrinterError);
         }
 
+        [Fact]
+        public void TasksQueuedWhileOnePrintsRunInTurn()
+        {
+            var printer = new StandInP800();
+            var tasks = Enumerable.Range(0, 3).Select(i => printer.CreatePrintTask(Label(1))).ToList();
+            using (var queued = new ManualResetEventSlim())
+            {
+                foreach (var task in tasks)
+                {
+                    task.GetPrintImageHandler = p => { queued.Wait(); return Paragraph(tasks.IndexOf(task)); };
+                    printer.Do(task);
+                }
+                queued.Set();
+                WaitUntil(() => printer.CurrentPrintTask == null && tasks.All(t => t.State != PrintTaskState.Waiting));
+            }
+
+            Assert.All(tasks, t => Assert.Equal(PrintTaskState.Completed, t.State));
+            // The one-byte rows between the labels feed them to the cut.
+            Assert.Equal(Rows(Paragraph(0)).Concat(Rows(Paragraph(1))).Concat(Rows(Paragraph(2))), printer.Device.Rows.Where(r => r.Length > 1));
+        }
+
+        [Fact]
+        public void AFaultEndsItsTaskAndStartsTheQueuedOne()
+        {
+            var printer = new StandInP800();
+            var first = printer.CreatePrintTask(Label(2));
+            var second = printer.CreatePrintTask(Label(1));
+            using (var queued = new ManualResetEventSlim())
+            {
+                first.GetPrintImageHandler = p =>
+                {
+                    queued.Wait();
+                    // The lid opens while the first page prints: the wait after it fails.
+                    printer.Device.State = 0x10;
+                    printer.Device.ErrorBits = 1 << 3;
+                    return Paragraph(p.Index);
+                };
+                second.GetPrintImageHandler = p => Paragraph(p.Index);
+                printer.Do(first);
+                printer.Do(second);
+                queued.Set();
+                WaitUntil(() => printer.CurrentPrintTask == null && second.State != PrintTaskState.Waiting);
+            }
+
+            Assert.Equal((PrintTaskState.Fault, PrinterError.LidOpened), (first.State, first.PrinterError));
+            Assert.Equal((PrintTaskState.Fault, PrinterError.LidOpened), (second.State, second.PrinterError));
+        }
+
         [Theory]
         [InlineData(0x10, 1 << 3, 0, true, PrinterError.LidOpened)]
         [InlineData(0x00, 0, 5, true, PrinterError.OutOfMaterial)]

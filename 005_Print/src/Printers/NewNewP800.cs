@@ -199,6 +199,11 @@ namespace Print.Printers
             InsertLine(printItem, actualPrintItem, bytes, weight);
             oImage.UnlockBits(imageData);
             imageData = null;
+            // A translated copy is this call's own; the caller's image stays.
+            if (actualPrintItem != printItem)
+            {
+                oImage.Dispose();
+            }
             GC.Collect();
             GC.WaitForPendingFinalizers();
             GC.Collect();

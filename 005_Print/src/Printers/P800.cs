@@ -294,7 +294,10 @@ namespace Print.Printers
             // The top margin rounds up and the left margin truncates. Example: MarginTop 1.5 at
             // 12.76 rows/mm gives ceiling(19.13) = 20 rows.
             var marginPointTop = (int)Math.Ceiling(printItem.MarginTop * PixelCountPerMM);
-            actualPrintItem.Image = Utils.ImageUtil.TranslateBitmap(actualPrintItem.Image, marginPointLeft, marginPointTop);
+            using (Bitmap copy = actualPrintItem.Image)
+            {
+                actualPrintItem.Image = Utils.ImageUtil.TranslateBitmap(copy, marginPointLeft, marginPointTop);
+            }
 
             return actualPrintItem;
         }
@@ -405,6 +408,11 @@ namespace Print.Printers
             }
             bitmap.UnlockBits(data);
             data = null;
+            // A translated copy is this call's own; the caller's image stays.
+            if (actualPrintItem != printItem)
+            {
+                bitmap.Dispose();
+            }
 
             GC.Collect();
             GC.WaitForPendingFinalizers();
