@@ -92,6 +92,8 @@ namespace USB
                     }
                     else
                     {
+                        // The exclusive handle is closed, so a later Open can take the device.
+                        _safeFileHandle.Dispose();
                         _isOpend = false;
                     }
                     return _isOpend;
@@ -158,8 +160,8 @@ namespace USB
             return Read(readTimeOut);
         }
         /// <summary>
-        /// Every call starts a new read thread. The reply is the first chunk the device returns, at
-        /// most 1024 bytes.
+        /// Every call starts a read thread, unless an earlier one is still reading. The reply is the
+        /// first chunk the device returns, at most 1024 bytes.
         /// </summary>
         public byte[] Read(int readTimeOut = 20000)
         {
@@ -189,6 +191,12 @@ namespace USB
 
         private void BeginRead()
         {
+            // A read still pending from a call that timed out reads this call's reply, so no
+            // second thread reads the same stream.
+            if (this._beginReadThread != null && this._beginReadThread.IsAlive)
+            {
+                return;
+            }
             // 启动接收线程
             this._beginReadThread = new Thread(RunBeginRead);
             this._beginReadThread.IsBackground = true;

@@ -30,8 +30,11 @@ namespace USB
         [DllImport("kernel32.dll", SetLastError = true)]
         internal static extern bool CloseHandle(IntPtr hObject);
 
+        /// <summary>
+        /// Returns a status code (0 signaled, 0x102 timed out, 0xFFFFFFFF failed), not a boolean.
+        /// </summary>
         [DllImport("kernel32.dll", SetLastError = true)]
-        internal static extern bool WaitForSingleObject(IntPtr hHandle, int dwMilliseconds);
+        internal static extern uint WaitForSingleObject(IntPtr hHandle, int dwMilliseconds);
 
         [DllImport("kernel32.dll", SetLastError = true)]
         internal static extern bool GetOverlappedResult(IntPtr hHandle, ref NativeOverlapped lpOverlapped, ref UInt32 lpNumberOfBytesTransferred, bool bWait);
@@ -43,7 +46,7 @@ namespace USB
         internal static extern int HidP_GetCaps(IntPtr lpData, out HidCaps oCaps);
 
         [DllImport("hid.dll", SetLastError = true)]
-        internal static extern bool HidD_FreePreparsedData(ref IntPtr pData);
+        internal static extern bool HidD_FreePreparsedData(IntPtr pData);
 
         /// <summary>
         /// Returns only the numeric code and no system text. For example, code 5 gives

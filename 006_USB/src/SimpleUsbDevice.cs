@@ -11,10 +11,11 @@ namespace USB
     public class SimpleUsbDevice : IUsbDevice
     {
         /// <summary>
-        /// This raw handle comes from DangerousGetHandle. It is released only by Close through
-        /// CloseHandle.
+        /// This raw handle comes from DangerousGetHandle of safeFileHandle, which is kept so that
+        /// the GC does not close the handle under the object. It is released only by Close.
         /// </summary>
         IntPtr fileHandle ;
+        SafeFileHandle safeFileHandle;
         const uint GENERIC_READ = 0x80000000;
         const uint GENERIC_WRITE = 0x40000000;
         const uint FILE_FLAG_OVERLAPPED = 0x40000000;
@@ -39,7 +40,7 @@ namespace USB
                 _isOpend = true;
                 // The handle is opened without FILE_FLAG_OVERLAPPED, so ReadFile and WriteFile
                 // block on it. The timeout arguments are not applied to those calls.
-                SafeFileHandle safeFileHandle = Kernel32.CreateFile(Path, GENERIC_READ | GENERIC_WRITE, 0u, 0u, OPEN_EXISTING, 0u, 0);
+                safeFileHandle = Kernel32.CreateFile(Path, GENERIC_READ | GENERIC_WRITE, 0u, 0u, OPEN_EXISTING, 0u, 0);
                 if (!safeFileHandle.IsInvalid)
                 {
                     this.fileHandle = safeFileHandle.DangerousGetHandle();
@@ -66,10 +67,8 @@ namespace USB
                 }
                 uint wMsg = 0;
                 NativeOverlapped lpOverlapped = new NativeOverlapped();
-                // Write returns true whenever no exception is thrown. The WriteFile result is not
-                // examined; GetLastError returns the Win32 code.
-                Kernel32.WriteFile(fileHandle, data, (uint)data.Length, out wMsg, ref lpOverlapped);
-                return true;
+                // Write returns the WriteFile result; on false GetLastError returns the Win32 code.
+                return Kernel32.WriteFile(fileHandle, data, (uint)data.Length, out wMsg, ref lpOverlapped);
             }
             catch (Exception ex)
             {
@@ -150,7 +149,7 @@ namespace USB
                     // The flag is cleared before closing, so a repeated Close or the finalizer
                     // does not close the handle twice.
                     _isOpend = false;
-                    Kernel32.CloseHandle(this.fileHandle);
+                    this.safeFileHandle.Close();
                 }
             }
             catch(Exception ex)

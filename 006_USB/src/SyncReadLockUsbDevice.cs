@@ -95,6 +95,8 @@ namespace USB
                     }
                     else
                     {
+                        // The exclusive handle is closed, so a later Open can take the device.
+                        _safeFileHandle.Dispose();
                         _isOpend = false;
                     }
                     return _isOpend;
@@ -145,10 +147,12 @@ namespace USB
                 Thread.Sleep(step);
             }
 
-            if (_buffer != null)
+            // Read once: the receive thread may replace _buffer between the length and the copy.
+            var received = _buffer;
+            if (received != null)
             {
-                var buffer = new byte[_buffer.Length];
-                _buffer.CopyTo(buffer, 0);
+                var buffer = new byte[received.Length];
+                received.CopyTo(buffer, 0);
                 return buffer;
             }
             return null;
@@ -156,8 +160,8 @@ namespace USB
 
 
         /// <summary>
-        /// Starts its own read thread, which runs alongside the StartRev loop if that loop is
-        /// active.
+        /// Starts its own read thread, unless an earlier one is still reading, which runs alongside
+        /// the StartRev loop if that loop is active.
         /// </summary>
         public byte[] Read(int readTimeOut = 20000)
         {
@@ -174,10 +178,11 @@ namespace USB
                 timeOut += step;
                 Thread.Sleep(step);
             }
-            if (_buffer != null)
+            var received = _buffer;
+            if (received != null)
             {
-                var buffer = new byte[_buffer.Length];
-                _buffer.CopyTo(buffer, 0);
+                var buffer = new byte[received.Length];
+                received.CopyTo(buffer, 0);
                 _buffer = null;
                 return buffer;
             }
@@ -186,6 +191,12 @@ namespace USB
 
         private void BeginRead(int readTimeOut)
         {
+            // A read thread still blocked from a call that timed out reads this call's reply, so
+            // no second thread reads the same stream.
+            if (this._readThread != null && this._readThread.IsAlive)
+            {
+                return;
+            }
             // 启动接收线程
             this._readThread = new Thread(RunRead);
             this._readThread.IsBackground = true;
@@ -323,8 +334,12 @@ namespace USB
                     // Flush pushes out whatever FileStream's 1024-byte buffer still holds. Without
                     // it a short frame could stay buffered.
                     _fileStream.Flush();
-                    // This is set only after both Write and Flush return without throwing.
-                    _isWriteCompleted = true;
+                    // This is set only after both Write and Flush return without throwing, and only
+                    // by the current write's thread, not by one that an earlier Write gave up on.
+                    if (Thread.CurrentThread == this._writeThread)
+                    {
+                        _isWriteCompleted = true;
+                    }
                 }
                 
             }

@@ -89,6 +89,8 @@ namespace USB
                     }
                     else
                     {
+                        // The exclusive handle is closed, so a later Open can take the device.
+                        _safeFileHandle.Dispose();
                         _isOpend = false;
                     }
                     return _isOpend;
@@ -114,7 +116,7 @@ namespace USB
         }
 
         /// <summary>
-        /// Writes first and starts the read thread only after Write returns. The read thread and
+        /// Writes first and starts the read thread only after Write succeeds. The read thread and
         /// the poll loop both use readTimeOut.
         /// </summary>
         public byte[] WriteAndRead(byte[] command, int readTimeOut = 20000)
@@ -126,7 +128,10 @@ namespace USB
             {
                 return null;
             }
-            Write(command);
+            if (!Write(command))
+            {
+                return null;
+            }
             BeginRead(readTimeOut);
             var timeout = 0;
             var step = 10;
@@ -147,8 +152,8 @@ namespace USB
         }
         
         /// <summary>
-        /// Every call starts a new read thread and returns the first non-empty chunk, at most 1024
-        /// bytes. It returns null after readTimeOut ms.
+        /// Every call starts a read thread, unless an earlier one is still reading, and returns the
+        /// first non-empty chunk, at most 1024 bytes. It returns null after readTimeOut ms.
         /// </summary>
         public byte[] Read(int readTimeOut = 20000)
         {
@@ -177,6 +182,12 @@ namespace USB
 
         private void BeginRead(int readTimeOut)
         {
+            // A read thread still blocked from a call that timed out reads this call's reply, so
+            // no second thread reads the same stream.
+            if (this._readThread != null && this._readThread.IsAlive)
+            {
+                return;
+            }
             // 启动接收线程
             this._readThread = new Thread(RunRead);
             this._readThread.IsBackground = true;
@@ -312,8 +323,12 @@ namespace USB
                     // Flush pushes out whatever FileStream's 1024-byte buffer still holds. Without
                     // it a short frame could stay buffered.
                     _fileStream.Flush();
-                    // This is set only after both Write and Flush return without throwing.
-                    _isWriteCompleted = true;
+                    // This is set only after both Write and Flush return without throwing, and only
+                    // by the current write's thread, not by one that an earlier Write gave up on.
+                    if (Thread.CurrentThread == this._writeThread)
+                    {
+                        _isWriteCompleted = true;
+                    }
                 }
             }
             catch (Exception exx)
