@@ -78,8 +78,8 @@ namespace Updater
 
         public static MessageBoxResult Show(string msg, Window owner, MessageBoxButton messageBoxButton = MessageBoxButton.OK)
         {
-            CustomMessageBox customMessageBox = new CustomMessageBox(msg, ResourceUtil.GetString("MessageBox.Caption"), messageBoxButton);
-            customMessageBox.Owner = owner;
+            // Only a loaded owner is set: one not yet shown can't own the box.
+            CustomMessageBox customMessageBox = new CustomMessageBox(msg, ResourceUtil.GetString("MessageBox.Caption"), owner, messageBoxButton);
             customMessageBox.ShowDialog();
             return customMessageBox.MessageBoxResult;
         }

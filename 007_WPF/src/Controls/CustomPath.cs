@@ -109,6 +109,8 @@ namespace WPF.Controls
 
         private static void OnDataChanged(object sender, DependencyPropertyChangedEventArgs args)
         {
+            // A geometry of another size changes the desired size too.
+            (sender as CustomPath).InvalidateMeasure();
             (sender as CustomPath).InvalidateVisual();
         }
 

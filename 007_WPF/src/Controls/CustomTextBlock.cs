@@ -169,6 +169,8 @@ namespace WPF.Controls
 
         protected virtual void OnTextAlignmentChanged(DependencyPropertyChangedEventArgs args)
         {
+            // Justify changes ActualCharacterSpacing, and with it the measured size.
+            this.InvalidateMeasure();
             this.InvalidateVisual();
         }
 
@@ -493,7 +495,7 @@ namespace WPF.Controls
             double width = 0;
             foreach (var row in texts)
             {
-                var w = row.Sum(t => t.GetActualWidth()) + (row.Count - 1) * this.CharacterSpacing;
+                var w = row.Sum(t => t.GetActualWidth()) + (row.Count - 1) * this.ActualCharacterSpacing;
                 if (w > width)
                 {
                     width = w;

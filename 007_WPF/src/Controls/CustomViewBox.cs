@@ -15,9 +15,11 @@ namespace WPF.Controls
     public class CustomViewBox:Viewbox
     {
         private ViewBoxDragMoveHelper _viewBoxDragMoveHelper;
+        private FrameworkElement _parent;
         public CustomViewBox()
         {
             this.Loaded += CustomViewBox_Loaded;
+            this.Unloaded += CustomViewBox_Unloaded;
             _viewBoxDragMoveHelper = new ViewBoxDragMoveHelper(this);
         }
 
@@ -44,7 +46,7 @@ namespace WPF.Controls
 
         private void CustomViewBox_Loaded(object sender, RoutedEventArgs e)
         {
-            var parent = this.Parent as FrameworkElement;
+            var parent = _parent = this.Parent as FrameworkElement;
             // Removing first keeps the handler single if Loaded fires again after a reload.
             parent.SizeChanged -= Parent_SizeChanged;
             parent.SizeChanged += Parent_SizeChanged;
@@ -53,6 +55,13 @@ namespace WPF.Controls
 
             this.DataContextChanged -= CustomViewBox_DataContextChanged;
             this.DataContextChanged += CustomViewBox_DataContextChanged;
+        }
+        /// <summary>
+        /// The parent that Loaded subscribed to lets the box go; Loaded subscribes again.
+        /// </summary>
+        private void CustomViewBox_Unloaded(object sender, RoutedEventArgs e)
+        {
+            _parent.SizeChanged -= Parent_SizeChanged;
         }
         void Parent_SizeChanged(object sender, SizeChangedEventArgs e)
         {
@@ -204,7 +213,8 @@ namespace WPF.Controls
                 int addIndex = 0;
                 // Finds the step equal to the current Scale, or the one just below it, so a Scale
                 // between steps moves to a real step. Below the first step addIndex becomes -1, so
-                // a wheel up lands on index 0.
+                // a wheel up lands on index 0; above the last it becomes Count, so a wheel down
+                // lands on the last step.
                 for (int i = 0; i < _scales.Count; i++)
                 {
                     if (_scales[i] == s)
@@ -219,7 +229,7 @@ namespace WPF.Controls
                     }
                     else
                     {
-                        addIndex = i - 1;
+                        addIndex = i + 1;
                     }
                 }
                 if (e.Delta > 0)

@@ -12,13 +12,13 @@ namespace WPF.Controls
     /// </summary>
     public class Ruler : Border
     {
-        public static readonly DependencyProperty IsHorizontalRulerVisibleProperty = DependencyProperty.Register(nameof(IsHorizontalRulerVisible), typeof(bool), typeof(Ruler), new UIPropertyMetadata(true, OnVisualValueChanged));
+        public static readonly DependencyProperty IsHorizontalRulerVisibleProperty = DependencyProperty.Register(nameof(IsHorizontalRulerVisible), typeof(bool), typeof(Ruler), new UIPropertyMetadata(true, OnRulerSizeChanged));
 
-        public static readonly DependencyProperty IsVerticalRulerVisibleProperty = DependencyProperty.Register(nameof(IsVerticalRulerVisible), typeof(bool), typeof(Ruler), new UIPropertyMetadata(true, OnVisualValueChanged));
+        public static readonly DependencyProperty IsVerticalRulerVisibleProperty = DependencyProperty.Register(nameof(IsVerticalRulerVisible), typeof(bool), typeof(Ruler), new UIPropertyMetadata(true, OnRulerSizeChanged));
 
         /// <summary>
-        /// Changing RulerHeight resets Padding to RulerHeight on all four sides, which differs from
-        /// the left/top-only padding set in the constructor.
+        /// Changing RulerHeight or a ruler's visibility sets the left/top padding again, as the
+        /// constructor does.
         /// </summary>
         public static readonly DependencyProperty RulerHeightProperty = DependencyProperty.Register(nameof(RulerHeight), typeof(double), typeof(Ruler), new UIPropertyMetadata(36.0, OnRulerSizeChanged));
 
@@ -353,11 +353,12 @@ namespace WPF.Controls
         }
 
         /// <summary>
-        /// Used by RulerHeight only, so the strip size and the padding stay in step.
+        /// Used by RulerHeight and the two visibility properties, so the strips and the padding
+        /// stay in step.
         /// </summary>
         protected static void OnRulerSizeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as Ruler).Padding = new Thickness((d as Ruler).RulerHeight);
+            (d as Ruler).Padding = new Thickness((d as Ruler).IsVerticalRulerVisible ? (d as Ruler).RulerHeight : 0, (d as Ruler).IsHorizontalRulerVisible ? (d as Ruler).RulerHeight : 0, 0, 0);
             (d as Ruler).InvalidateVisual();
         }
 

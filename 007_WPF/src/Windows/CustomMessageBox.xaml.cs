@@ -127,8 +127,17 @@ namespace WPF.Windows
 
         public static MessageBoxResult Show(string msg, Window owner, MessageBoxButton messageBoxButton = MessageBoxButton.OK)
         {
-            // The owner is taken as given here, with no loaded check, unlike the other overloads.
-            var win = new CustomMessageBox(msg, Utils.ResourceUtil.GetString("MessageBox.Caption"), messageBoxButton) { Owner = owner };
+            // An owner not yet shown can't own the box, so it opens on top instead, as in the other
+            // overloads.
+            var win = new CustomMessageBox(msg, Utils.ResourceUtil.GetString("MessageBox.Caption"), messageBoxButton);
+            if (owner != null && owner.IsLoaded)
+            {
+                win.Owner = owner;
+            }
+            else
+            {
+                win.Topmost = true;
+            }
             win.ShowDialog();
 
             return win.MessageBoxResult;

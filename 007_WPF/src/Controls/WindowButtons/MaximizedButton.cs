@@ -44,7 +44,14 @@ namespace WPF.Controls.WindowButtons
 
         private void ParentWindow_StateChanged(object sender, EventArgs e)
         {
-            var window = ParentWindow;
+            // The window that raised the event; once the button has left it, the handler goes
+            // and Loaded subscribes again.
+            var window = (Window)sender;
+            if (ParentWindow != window)
+            {
+                window.StateChanged -= ParentWindow_StateChanged;
+                return;
+            }
             WindowState = window.WindowState;
         }
 
