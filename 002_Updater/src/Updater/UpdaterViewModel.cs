@@ -112,8 +112,13 @@ namespace Updater
 
         void _downloader_DownloadCompleted(object sender, EventArgs e)
         {
+            // A failed unzip or copy stops here: the old version stays recorded and the error shows.
             UnzipFiles();
+            if (State == UpdateState.Failed)
+                return;
             ReplaceFiles();
+            if (State == UpdateState.Failed)
+                return;
             ClearTempDirectory();
             SaveNewAppInfo();
             StartApp();
