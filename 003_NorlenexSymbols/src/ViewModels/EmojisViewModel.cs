@@ -32,7 +32,8 @@ namespace Norlenex.Symbols.ViewModels
         {
             var asm = typeof(EmojisViewModel).Assembly;
             var stream = asm.GetManifestResourceStream("Norlenex.Symbols.Emojis.txt");
-            var reader = new StreamReader(stream);
+            // Disposing the reader closes the resource stream too, also when reading throws.
+            using var reader = new StreamReader(stream);
             var emojis = new List<Symbol>();
             var line = reader.ReadLine();
             while (line != null)
