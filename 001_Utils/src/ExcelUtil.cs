@@ -677,6 +677,8 @@ namespace Utils
                     AddRow(dt, realColCount, dr, fields);
                 }
 
+                // rowCount already includes the first line, so at most maxRowCount rows are
+                // added.
                 int rowCount = 1;
                 while (rowCount < maxRowCount && !parser.EndOfData)
                 {
@@ -684,12 +686,6 @@ namespace Utils
                     fields = parser.ReadFields();
                     AddRow(dt, realColCount, dr, fields);
                     rowCount++;
-                    // rowCount already includes the first line, so at most maxRowCount rows are
-                    // added.
-                    if (rowCount >= maxRowCount)
-                    {
-                        break;
-                    }
                 }
             }
             return dt;
