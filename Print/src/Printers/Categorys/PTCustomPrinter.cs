@@ -118,35 +118,35 @@ namespace Print.Printers.Categorys
 
             var list = new List<byte>();
 
-            byte lz = 0x01;
-            byte hz = 0x01;
+            byte pageCount = 0x01;
+            byte pageNumber = 0x01;
 
-            byte dk = 0x00;
+            byte invert = 0x00;
 
-            int highl = bitmap.Height;
-            // Height is split into a low and a high byte. Example: 300 rows gives l = 44 and h =
-            // 1.
-            int h = highl / 256;
-            int l = highl % 256;
+            // Height is split into a low and a high byte. Example: 300 rows gives heightResidue =
+            // 44 and heightTimes = 1.
+            int heightTimes = bitmapHeight / 256;
+            int heightResidue = bitmapHeight % 256;
 
-            // cy is always 0, so both offset bytes are 0.
-            var cy = 0;
-            int cyxa = cy % 256;
-            int cyx8 = cy / 256;
+            // offset is always 0, so both offset bytes are 0.
+            var offset = 0;
+            int offsetResidue = offset % 256;
+            int offsetTimes = offset / 256;
             #endregion
 
             #region 添加参数指令
             list.AddRange(CustomCommandBytes.SetLabelParameters);
 
-            // Byte order: height low, height high, offset low, offset high, row bytes, dk, lz, hz.
-            list.Add((byte)l);
-            list.Add((byte)h);
-            list.Add((byte)cyxa);
-            list.Add((byte)cyx8);
+            // Byte order: height low, height high, offset low, offset high, row bytes, invert,
+            // page count, page number.
+            list.Add((byte)heightResidue);
+            list.Add((byte)heightTimes);
+            list.Add((byte)offsetResidue);
+            list.Add((byte)offsetTimes);
             list.Add((byte)printBytesSum);
-            list.Add(dk);
-            list.Add(lz);
-            list.Add(hz);
+            list.Add(invert);
+            list.Add(pageCount);
+            list.Add(pageNumber);
             #endregion
 
             #region 转换图像为位图
@@ -201,15 +201,15 @@ namespace Print.Printers.Categorys
             // Length is written as four bytes, least significant first. Example: 70000 gives 0x70,
             // 0x11, 0x01, 0x00.
             int length = imageBytes.Count;
-            int l1 = length / (1024 * 1024 * 16);
-            int bt_x2 = (length - l1 * 1024 * 1024 * 16) / 65536;
-            int bt_x4 = (length - l1 * 16777216 - bt_x2 * 65536) / 256;
-            int bt_x8 = length % 256;
+            int lengthByte3 = length / (1024 * 1024 * 16);
+            int lengthByte2 = (length - lengthByte3 * 1024 * 1024 * 16) / 65536;
+            int lengthByte1 = (length - lengthByte3 * 16777216 - lengthByte2 * 65536) / 256;
+            int lengthByte0 = length % 256;
 
-            list.Add((byte)bt_x8);
-            list.Add((byte)bt_x4);
-            list.Add((byte)bt_x2);
-            list.Add((byte)l1);
+            list.Add((byte)lengthByte0);
+            list.Add((byte)lengthByte1);
+            list.Add((byte)lengthByte2);
+            list.Add((byte)lengthByte3);
 
             list.AddRange(imageBytes);
             #endregion
@@ -446,7 +446,7 @@ namespace Print.Printers.Categorys
             {
 
                 var isBusyData = new byte[] { datas[0] };
-                var array = new BitArray(isBusyData);
+                var bitArray = new BitArray(isBusyData);
 
                 //判断是否返回了扩展错误码
                 if (datas.Length == 2)
@@ -470,9 +470,9 @@ namespace Print.Printers.Categorys
                 }
 
                 //判断标签打印机的错误
-                for (var i = 2; i < array.Length; i++)
+                for (var i = 2; i < bitArray.Length; i++)
                 {
-                    if (array[i] == true)
+                    if (bitArray[i] == true)
                     {
                         LastError = (PrinterError)i;
                         return;
