@@ -138,7 +138,7 @@ namespace Print.Printers
             int offsetResidue = offset % 256;
 
             // Width in whole millimetres, rounded up: 560 px at about 11.81 px/mm gives 48.
-            int slope = (int)Math.Ceiling(printItem.Image.Width / pixelCountPerMM);
+            int widthInMM = (int)Math.Ceiling(printItem.Image.Width / pixelCountPerMM);
             #endregion
 
             printData.AddRange(CustomCommandBytes.SetLabelParameters);
@@ -146,7 +146,7 @@ namespace Print.Printers
             printData.Add((byte)heightTimes);
             printData.Add((byte)offsetResidue);
             printData.Add((byte)offsetTimes);
-            printData.Add((byte)slope);
+            printData.Add((byte)widthInMM);
             printData.Add(invert);
             printData.Add(end1);
             printData.Add(end2);
