@@ -426,22 +426,22 @@ namespace Print.Printers
             // The bit row has 8 blank leading columns and then one bit per image column, so it is
             // 8 bits wider than the image. Example: a 100-pixel image gives 108 bits, which is 14
             // bytes.
-            var preMarginPercent = 8;
+            var preMarginColumns = 8;
             var actualPreMargin = 0 ;
             var mainArea = actualPrintItem.Image.Width;
 
             // Other half-cut modes draw no line.
             if (printItem.HalfCutMode == HalfCutMode.Line || printItem.HalfCutMode == HalfCutMode.Configurable)
             {
-                var visibleArr = new System.Collections.BitArray(preMarginPercent + mainArea);
+                var visibleArr = new System.Collections.BitArray(preMarginColumns + mainArea);
 
                 if (printItem.HalfCutMode == HalfCutMode.Line)
                 {
-                    for (var index = preMarginPercent; index < preMarginPercent + mainArea; index++)
+                    for (var index = preMarginColumns; index < preMarginColumns + mainArea; index++)
                     {
                         // actualPreMargin is 0, so this test holds for every index and the whole
                         // main area is set.
-                        if (preMarginPercent + mainArea - index > actualPreMargin) visibleArr[index] = true;
+                        if (preMarginColumns + mainArea - index > actualPreMargin) visibleArr[index] = true;
                     }
                 }
                 else
@@ -449,11 +449,11 @@ namespace Print.Printers
                     // Dashed line: 4 columns on, 4 off, starting with on.
                     var isDrawing = true;
                     var drawIndex = 0;
-                    for (var index = preMarginPercent; index < preMarginPercent + mainArea; index++)
+                    for (var index = preMarginColumns; index < preMarginColumns + mainArea; index++)
                     {
                         if (isDrawing)
                         {
-                            if (preMarginPercent + mainArea - index > actualPreMargin) visibleArr[index] = true;
+                            if (preMarginColumns + mainArea - index > actualPreMargin) visibleArr[index] = true;
                         }
 
                         drawIndex++;
