@@ -76,13 +76,13 @@ namespace USB
                         }
                     });
                     thread.Start();
-                    var ts = 2000;
-                    var tv = 0;
+                    var openTimeOut = 2000;
+                    var waitedTime = 0;
                     var step = 10;
-                    while (tv<ts && _fileStream==null)
+                    while (waitedTime<openTimeOut && _fileStream==null)
                     {
                         Thread.Sleep(step);
-                        tv += step;
+                        waitedTime += step;
                     }
                     // Each fresh open drops any reply kept from before.
                     _buffer = null;
