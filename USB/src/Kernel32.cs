@@ -54,7 +54,6 @@ namespace USB
         /// </summary>
         internal static string GetSysErrMsg(int errCode)
         {
-            IntPtr ptrlMsgText = IntPtr.Zero;
             return "errorCode:" + errCode;
         }
 
