@@ -65,8 +65,8 @@ namespace USB
 
             var bs = new byte[100];
             // The DLL gets a fixed 1000 ms timeout here, not readTimeOut.
-            var falg = PrintInterface.Send_Print_read_Cmd1(command, Path, (uint)command.Length, ref bs[0], 1000);
-            if (falg)
+            var flag = PrintInterface.Send_Print_read_Cmd1(command, Path, (uint)command.Length, ref bs[0], 1000);
+            if (flag)
             {
                 return bs;
             }
