@@ -182,7 +182,7 @@ namespace Utils
             return null;
         }
 
-        private static IWorkbook OpenAsXSS(string filePath)
+        private static IWorkbook OpenAsXSSF(string filePath)
         {
             // FileShare.ReadWrite lets the file be read while another program still has it open.
             using (var file = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
@@ -192,7 +192,7 @@ namespace Utils
             }
         }
 
-        private static IWorkbook OpenAsHSS(string filePath)
+        private static IWorkbook OpenAsHSSF(string filePath)
         {
             using (var file = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
@@ -216,22 +216,22 @@ namespace Utils
             {
                 try
                 {
-                    wb = OpenAsXSS(filePath);
+                    wb = OpenAsXSSF(filePath);
                 }
                 catch (System.Exception)
                 {
-                    wb = OpenAsHSS(filePath);
+                    wb = OpenAsHSSF(filePath);
                 }
             }
             else if (ext == ".xls")
             {
                 try
                 {
-                    wb = OpenAsHSS(filePath);
+                    wb = OpenAsHSSF(filePath);
                 }
                 catch (System.Exception)
                 {
-                    wb = OpenAsXSS(filePath);
+                    wb = OpenAsXSSF(filePath);
                 }
             }
             return wb;
