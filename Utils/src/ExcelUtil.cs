@@ -541,7 +541,7 @@ namespace Utils
 
 
                 // 创建新的工作簿
-                Microsoft.Office.Interop.Excel.Workbook innerWorkBook1 = app.Workbooks.Add(1);
+                Microsoft.Office.Interop.Excel.Workbook csvWorkBook = app.Workbooks.Add(1);
 
                 Microsoft.Office.Interop.Excel.Worksheet innerSheet = innerWorkBook.Worksheets[sheetIndex];
 
@@ -553,11 +553,11 @@ namespace Utils
                 // Copies the sheet in front of the new workbook's default sheet; the loop below
                 // then deletes everything after position 1, leaving only the copy so the CSV save
                 // writes just this sheet.
-                innerSheet.Copy(innerWorkBook1.Sheets[1]);
+                innerSheet.Copy(csvWorkBook.Sheets[1]);
                 // Remove all extra tables.
-                while (innerWorkBook1.Sheets.Count > 1)
+                while (csvWorkBook.Sheets.Count > 1)
                 {
-                    innerWorkBook1.Sheets[2].Delete();
+                    csvWorkBook.Sheets[2].Delete();
                 }
 
                 // A random file name avoids clashes between concurrent imports.
@@ -565,10 +565,10 @@ namespace Utils
                     Guid.NewGuid().ToString() + ".csv");
 
                 object misValue = System.Reflection.Missing.Value;
-                innerWorkBook1.SaveAs(csvPath,
+                csvWorkBook.SaveAs(csvPath,
                Microsoft.Office.Interop.Excel.XlFileFormat.xlCSV, misValue, misValue,
                false, false, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, misValue, false, misValue, misValue, true);
-                innerWorkBook1.Close(Type.Missing, Type.Missing, Type.Missing);
+                csvWorkBook.Close(Type.Missing, Type.Missing, Type.Missing);
                 innerWorkBook.Close(Type.Missing, Type.Missing, Type.Missing);
                 app.Quit();
 
