@@ -118,10 +118,10 @@ namespace Utils
                 return false;
             }
             HSSFWorkbook wb = null;
-            FileStream fileSteam = null;
+            FileStream fileStream = null;
             try
             {
-                fileSteam = new FileStream(fullFileName, FileMode.Create);
+                fileStream = new FileStream(fullFileName, FileMode.Create);
 
                 wb = new HSSFWorkbook();
                 var sheet = wb.CreateSheet(sheetName);
@@ -136,7 +136,7 @@ namespace Utils
                         row.CreateCell(c).SetCellValue((dt.Rows[r].ItemArray[c].ToString()));
                     }
                 }
-                wb.Write(fileSteam);
+                wb.Write(fileStream);
 
                 return true;
             }
@@ -148,10 +148,10 @@ namespace Utils
             }
             finally
             {
-                if (fileSteam != null)
+                if (fileStream != null)
                 {
-                    fileSteam.Dispose();
-                    fileSteam.Close();
+                    fileStream.Dispose();
+                    fileStream.Close();
                 }
             }
         }
