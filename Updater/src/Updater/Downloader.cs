@@ -15,7 +15,7 @@ namespace Updater
     {
         private string _remoteDirectoryUrl;
         private string _localDirectoryPath;
-        private WebClient _webClint;
+        private WebClient _webClient;
         private List<AppFile> _targetFiles;
         private List<AppFile> _unDownloadFiles;
         private List<AppFile> _downloadedFiles;
@@ -28,11 +28,11 @@ namespace Updater
         public event DownloadFailedEventHandler DownloadFailed;
         public event EventHandler Cancelled;
 
-        public Downloader(List<AppFile> targetFiles, string remoteDirectoryUrl, string localDiretoryPath)
+        public Downloader(List<AppFile> targetFiles, string remoteDirectoryUrl, string localDirectoryPath)
         {
             _targetFiles = targetFiles;
             _remoteDirectoryUrl = remoteDirectoryUrl;
-            _localDirectoryPath = localDiretoryPath;
+            _localDirectoryPath = localDirectoryPath;
 
             _downloadedFiles = new List<AppFile>();
             _unDownloadFiles = new List<AppFile>(_targetFiles);
@@ -40,11 +40,11 @@ namespace Updater
 
         public void Start()
         {
-            if (_webClint != null)
+            if (_webClient != null)
                 return;
-            _webClint = new WebClient();
-            _webClint.DownloadProgressChanged += _webClint_DownloadProgressChanged;
-            _webClint.DownloadFileCompleted += _webClint_DownloadFileCompleted;
+            _webClient = new WebClient();
+            _webClient.DownloadProgressChanged += _webClient_DownloadProgressChanged;
+            _webClient.DownloadFileCompleted += _webClient_DownloadFileCompleted;
             DownloadNextFileAsync();
         }
 
@@ -58,9 +58,9 @@ namespace Updater
             _isCancelled = true;
             try
             {
-                if (_webClint != null)
+                if (_webClient != null)
                 {
-                    _webClint.CancelAsync();
+                    _webClient.CancelAsync();
                 }
             }
             catch (Exception ex)
@@ -97,7 +97,7 @@ namespace Updater
                 }
                 return;
             }
-            _webClint.DownloadFileAsync(new Uri(url), downloadFilePath);
+            _webClient.DownloadFileAsync(new Uri(url), downloadFilePath);
         }
 
         private string GetUrl(AppFile appFile)
@@ -133,7 +133,7 @@ namespace Updater
             return Path.GetFullPath(path).StartsWith(basePath, StringComparison.OrdinalIgnoreCase);
         }
 
-        private void _webClint_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        private void _webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             if(e.Cancelled)
             {
@@ -153,7 +153,7 @@ namespace Updater
             }
         }
 
-        private void _webClint_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        private void _webClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             DownloadedLength = _downloadedFiles.Sum(f => f.FileLength) + e.BytesReceived;
             if (ProgressChanged != null)
