@@ -13,7 +13,7 @@ namespace Updater
     {
         public static DependencyProperty MessageBoxButtonProperty = DependencyProperty.Register("MessageBoxButton",
             typeof(MessageBoxButton), typeof(CustomMessageBox), new PropertyMetadata(MessageBoxButton.OK));
-        private static Dictionary<string, CustomMessageBox> _singleMessageBoxCahced = new Dictionary<string, CustomMessageBox>();
+        private static Dictionary<string, CustomMessageBox> _singleMessageBoxCached = new Dictionary<string, CustomMessageBox>();
 
         private CustomMessageBox(string msg, string caption, MessageBoxButton messageBoxButton = MessageBoxButton.OK)
         {
@@ -41,14 +41,14 @@ namespace Updater
 
         public static void ShowSingleMessageBox(string key, string msg)
         {
-            if(_singleMessageBoxCahced.ContainsKey(key))
+            if(_singleMessageBoxCached.ContainsKey(key))
             {
-                _singleMessageBoxCahced[key].Show();
+                _singleMessageBoxCached[key].Show();
             }else
             {
                 CustomMessageBox customMessageBox = new CustomMessageBox(msg, ResourceUtil.GetString("MessageBox.Caption"), MessageBoxButton.OK);
                 customMessageBox.IsSingle = true;
-                _singleMessageBoxCahced[key] = customMessageBox;
+                _singleMessageBoxCached[key] = customMessageBox;
                 customMessageBox.Show();
             }
         }
