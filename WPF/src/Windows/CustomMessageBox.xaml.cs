@@ -22,7 +22,7 @@ namespace WPF.Windows
         /// Keyed by caller-chosen key; an entry lives until that box is closed, so hiding keeps it
         /// reusable.
         /// </summary>
-        private static Dictionary<string, CustomMessageBox> _singleMessageBoxCahced =
+        private static Dictionary<string, CustomMessageBox> _singleMessageBoxCached =
             new Dictionary<string, CustomMessageBox>();
 
         #region Constructors
@@ -82,9 +82,9 @@ namespace WPF.Windows
         /// </summary>
         public static void ShowSingleMessageBox(string key, string msg)
         {
-            if (_singleMessageBoxCahced.ContainsKey(key))
+            if (_singleMessageBoxCached.ContainsKey(key))
             {
-                var exitedMessageBox = _singleMessageBoxCahced[key];
+                var exitedMessageBox = _singleMessageBoxCached[key];
                 // The caption is always reset to the shared resource caption, even if the cached
                 // box was built with another.
                 exitedMessageBox.UpdateMessage(msg, Utils.ResourceUtil.GetString("MessageBox.Caption"));
@@ -96,8 +96,8 @@ namespace WPF.Windows
                 messageBox.IsSingle = true;
                 // Removing on Closed lets the next call with this key build a fresh box; Hide does
                 // not trigger it.
-                messageBox.Closed += (sender, e) => _singleMessageBoxCahced.Remove(key);
-                _singleMessageBoxCahced[key] = messageBox;
+                messageBox.Closed += (sender, e) => _singleMessageBoxCached.Remove(key);
+                _singleMessageBoxCached[key] = messageBox;
                 messageBox.Show();
             }
         }
