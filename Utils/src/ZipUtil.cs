@@ -118,10 +118,10 @@ namespace Utils
                         {
                             continue;
                         }
-                        string fileSavaPath = Path.GetDirectoryName(filePath);
-                        if (!Directory.Exists(fileSavaPath))
+                        string fileSavePath = Path.GetDirectoryName(filePath);
+                        if (!Directory.Exists(fileSavePath))
                         {
-                            Directory.CreateDirectory(fileSavaPath);//建立目录
+                            Directory.CreateDirectory(fileSavePath);//建立目录
                         }
 
                         // Existing files are overwritten.
